@@ -7,7 +7,6 @@ using System.IO.Compression;
 using System.Xml.Schema;
 using ICSharpCode.SharpZipLib.Zip;
 using Newtonsoft.Json;
-using XceedZipLib;
 
 namespace Alvorio.XSDHelper.Bizlogic
 {
