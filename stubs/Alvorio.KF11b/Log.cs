@@ -15,11 +15,12 @@ namespace Alvorio.KF11b.Bizlogic.Util
         public static void Write2LogFiles(string text)
         {
             string folder = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Log");
+            DateTime now = DateTime.Now;
             lock (fileLock)
             {
                 Directory.CreateDirectory(folder);
-                File.AppendAllText(Path.Combine(folder, DateTime.Now.ToString("yyyyMMdd") + ".log"),
-                    DateTime.Now.ToString("yyyy-MM-dd HH:mm:ss") + " " + text + Environment.NewLine);
+                File.AppendAllText(Path.Combine(folder, now.ToString("yyyyMMdd") + ".log"),
+                    now.ToString("yyyy-MM-dd HH:mm:ss") + " " + text + Environment.NewLine);
             }
         }
     }
