@@ -50,6 +50,8 @@ namespace Alvorio.XSDHelper.Tests
             TestFiles.Write(Path.Combine("XSD", "251.xsd"), TestFiles.Schema("建设项目", "单项工程"));
             Assert.Equal("", GuangXi(GuangXiList("1.1", "单项工程")).CheckXSDIsOk());
             Assert.Equal("招标清单文件XSD校验没有通过！！", GuangXi(GuangXiList("1.1", "错误")).CheckXSDIsOk());
+            Assert.Equal("招标清单文件XSD校验没有通过！！", GuangXi(TestFiles.NewName(".xml")).CheckXSDIsOk());
+            Assert.Equal("XSD校验没有通过！！", new XSDCommonHelper(GuangXiList("1.1", "单项工程"), "DQGuangXi", "450100", "1", "4", "XSD").CheckXSDIsOk());
         }
 
         [Fact]

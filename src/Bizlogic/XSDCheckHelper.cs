@@ -33,8 +33,6 @@ namespace Alvorio.XSDHelper.Bizlogic
             {
                 if (!string.IsNullOrEmpty(qdType) && !string.IsNullOrEmpty(qdFile) && File.Exists(qdFile))
                 {
-                    // A qdType other than "1", "2" or "3", or a missing file, leaves errorInfo
-                    // empty, so line 50 reports success without any check being run.
                     switch (qdType)
                     {
                         //招标文件清单
@@ -53,8 +51,12 @@ namespace Alvorio.XSDHelper.Bizlogic
                         case "3":
                             errorInfo = XsdCheck("", "", "", "", "", qdFile, areaCode, xsdCode, projectType);
                             break;
+                        default:
+                            errorInfo = "清单类型不正确！";
+                            break;
                     }
                 }
+                else errorInfo = "清单文件不存在！";
                 // Success means the plugin returned no error text at all; whitespace-only output
                 // counts as a pass.
                 if(string.IsNullOrWhiteSpace(errorInfo)) IsSuccess = true;
