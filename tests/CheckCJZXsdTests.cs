@@ -14,7 +14,7 @@ namespace Alvorio.XSDHelper.Tests
         /// Writes the version 1.1 tender schemas under SiChuanXSD and a .cjz holding Project, one
         /// 单项工程 file and one 单位工程 file.
         /// </summary>
-        static string CjzPackage(string danXiangFile)
+        static string CjzPackage(string danXiangFile, string danWeiFile = "<单位工程><分部分项工程/></单位工程>")
         {
             string schemas = Path.Combine("SiChuanXSD", "1.1");
             TestFiles.Write(Path.Combine(schemas, "项目结构-招标.xsd"), TestFiles.Schema("建设项目", "工程数据结构"));
@@ -25,7 +25,7 @@ namespace Alvorio.XSDHelper.Tests
             TestFiles.Write(Path.Combine(folder, "Project"),
                 "<建设项目 版本号=\"1.1\"><工程数据结构><单项工程 名称=\"一号楼\" 文件名称=\"DX1.xml\"><单位工程 名称=\"土建\" 文件名称=\"DW1.xml\"/></单项工程></工程数据结构></建设项目>");
             TestFiles.Write(Path.Combine(folder, "DX1.xml"), danXiangFile);
-            TestFiles.Write(Path.Combine(folder, "DW1.xml"), "<单位工程><分部分项工程/></单位工程>");
+            TestFiles.Write(Path.Combine(folder, "DW1.xml"), danWeiFile);
             string cjzPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, folder + ".cjz");
             new FastZip().CreateZip(cjzPath, Path.Combine(AppDomain.CurrentDomain.BaseDirectory, folder), false, null);
             return cjzPath;
@@ -39,10 +39,11 @@ namespace Alvorio.XSDHelper.Tests
         }
 
         [Fact]
-        public void XSDCheckQD_FailsWhenADanXiangFileBreaksItsSchema()
+        public void XSDCheckQD_FailsWhenAListedFileIsMalformedOrBreaksItsSchema()
         {
-            string cjzPath = CjzPackage("<单项工程><错误/></单项工程>");
-            Assert.False(new CheckCJZXsd().XSDCheckQD(cjzPath, "SiChuanXSD", "1"));
+            Assert.False(new CheckCJZXsd().XSDCheckQD(CjzPackage("<单项工程><错误/></单项工程>"), "SiChuanXSD", "1"));
+            Assert.False(new CheckCJZXsd().XSDCheckQD(CjzPackage("<单项工程>"), "SiChuanXSD", "1"));
+            Assert.False(new CheckCJZXsd().XSDCheckQD(CjzPackage("<单项工程><分部工程/></单项工程>", "<单位工程>"), "SiChuanXSD", "1"));
         }
 
         [Fact]

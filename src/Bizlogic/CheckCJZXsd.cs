@@ -135,8 +135,9 @@ namespace Alvorio.XSDHelper.Bizlogic
                                 });
                             }
                         }
-                        catch
+                        catch (Exception ex)
                         {
+                            strHint += ex.Message + ",";
                         }
                         finally
                         {
@@ -169,8 +170,9 @@ namespace Alvorio.XSDHelper.Bizlogic
                                 });
                             }
                         }
-                        catch
+                        catch (Exception ex)
                         {
+                            strHint += ex.Message + ",";
                         }
                         finally
                         {
@@ -220,8 +222,9 @@ namespace Alvorio.XSDHelper.Bizlogic
                                 });
                             }
                         }
-                        catch
+                        catch (Exception ex)
                         {
+                            strHint += ex.Message + ",";
                         }
                         finally
                         {
@@ -254,8 +257,9 @@ namespace Alvorio.XSDHelper.Bizlogic
                                 });
                             }
                         }
-                        catch
+                        catch (Exception ex)
                         {
+                            strHint += ex.Message + ",";
                         }
                         finally
                         {
@@ -306,8 +310,9 @@ namespace Alvorio.XSDHelper.Bizlogic
                                 });
                             }
                         }
-                        catch
+                        catch (Exception ex)
                         {
+                            strHint += ex.Message + ",";
                         }
                         finally
                         {
@@ -340,8 +345,9 @@ namespace Alvorio.XSDHelper.Bizlogic
                                 });
                             }
                         }
-                        catch
+                        catch (Exception ex)
                         {
+                            strHint += ex.Message + ",";
                         }
                         finally
                         {
