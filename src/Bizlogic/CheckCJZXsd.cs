@@ -363,6 +363,8 @@ namespace Alvorio.XSDHelper.Bizlogic
             }
             #endregion
 
+            if (Directory.Exists(qdTempPath)) //删除本次的临时文件
+                Directory.Delete(qdTempPath, true);
             if (!string.IsNullOrEmpty(strHint))
             {
                 Log.Write2LogFiles("xsd校验不通过：" + strHint);
