@@ -25,7 +25,7 @@ namespace Alvorio.XSDHelper.Bizlogic
                 doc.XmlResolver = null;
                 doc.Load(projectPathZB);
                 XmlNode xn = doc.SelectSingleNode("/建设项目");
-                qdVersion = xn.Attributes["版本号"].Value.ToString();
+                qdVersion = xn.Attributes["版本号"].Value;
             }
             catch (Exception ex)
             {

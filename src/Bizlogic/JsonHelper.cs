@@ -28,7 +28,7 @@ namespace Alvorio.XSDHelper.Bizlogic
                     {
                         // Columns are created with the default string type, so every value,
                         // including nested objects, is stored as text.
-                        dt.Columns.Add(item.Key.ToString());
+                        dt.Columns.Add(item.Key);
                         row[item.Key] = item.Value;
                     }
                     else

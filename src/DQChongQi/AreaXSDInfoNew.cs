@@ -37,7 +37,7 @@ namespace Alvorio.XSDHelper.DQChongQi
                     {
                         if (!string.IsNullOrEmpty(rd.GetAttribute("标准版本号")))
                         {
-                            return rd.GetAttribute("标准版本号").ToString();
+                            return rd.GetAttribute("标准版本号");
                         }
                     }
                 }
@@ -72,10 +72,10 @@ namespace Alvorio.XSDHelper.DQChongQi
             switch (qdVersion + "--" + QDProjectType)
             {
                 case "3.2.1--1":
-                    xsdCode = (151).ToString();
+                    xsdCode = "151";
                     break;
                 case "3.2.2--1":
-                    xsdCode = (159).ToString();
+                    xsdCode = "159";
                     break;
             }
             return xsdCode;

@@ -39,11 +39,11 @@ namespace Alvorio.XSDHelper.DQGuangXi
                     {
                         // An empty or absent version attribute returns an empty string rather than
                         // continuing the scan.
-                        return string.IsNullOrEmpty(rd.GetAttribute("版本号")) ? "" : rd.GetAttribute("版本号").ToString();
+                        return string.IsNullOrEmpty(rd.GetAttribute("版本号")) ? "" : rd.GetAttribute("版本号");
                     }
                     else if (rd.NodeType == System.Xml.XmlNodeType.Element && rd.Name == "JingJiBiao")
                     {
-                        return string.IsNullOrEmpty(rd.GetAttribute("Version")) ? "" : rd.GetAttribute("Version").ToString();
+                        return string.IsNullOrEmpty(rd.GetAttribute("Version")) ? "" : rd.GetAttribute("Version");
                     }
                 }
                 rd.Close();
@@ -87,20 +87,20 @@ namespace Alvorio.XSDHelper.DQGuangXi
             switch (qdVersion + "--" + QDProjectType)
             {
                 case "1.0--1":
-                    xsdCode = (220).ToString();
+                    xsdCode = "220";
                     break;
                 case "1.1--1":
-                    xsdCode = (251).ToString();
+                    xsdCode = "251";
                     break;
                 case "V20160720--1":
                     // Only version V20160720 branches on ZLGL: 276 with it, 126 without.
-                    xsdCode = (isZLGL == true ? 276 : 126).ToString();
+                    xsdCode = isZLGL ? "276" : "126";
                     break;
                 case "3.09--1":
-                    xsdCode = (93).ToString();
+                    xsdCode = "93";
                     break;
                 case "3.3--3":
-                    xsdCode = (257).ToString();
+                    xsdCode = "257";
                     break;
             }
             return xsdCode;

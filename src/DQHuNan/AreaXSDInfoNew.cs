@@ -35,11 +35,11 @@ namespace Alvorio.XSDHelper.DQHuNan
                     {
                         if (!string.IsNullOrEmpty(rd.GetAttribute("Version")))
                         {
-                            return rd.GetAttribute("Version").ToString();
+                            return rd.GetAttribute("Version");
                         }
                         else if (!string.IsNullOrEmpty(rd.GetAttribute("Bbh")))
                         {
-                            return rd.GetAttribute("Bbh").ToString();
+                            return rd.GetAttribute("Bbh");
                         }
                     }
                 }
@@ -73,17 +73,17 @@ namespace Alvorio.XSDHelper.DQHuNan
             switch (qdVersion + "--" + QDProjectType)
             {
                 case "1.0--1":
-                    xsdCode = (127).ToString();
+                    xsdCode = "127";
                     break;
                 case "1.1--1":
-                    xsdCode = (212).ToString();
+                    xsdCode = "212";
                     break;
                 // Code "0" for type-2 version 3.0 differs from the empty code of unmatched pairs.
                 case "3.0--2":
-                    xsdCode = (0).ToString();
+                    xsdCode = "0";
                     break;
                 case "3.0--3":
-                    xsdCode = (210).ToString();
+                    xsdCode = "210";
                     break;
             }
             return xsdCode;

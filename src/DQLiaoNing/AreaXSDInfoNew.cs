@@ -38,11 +38,11 @@ namespace Alvorio.XSDHelper.DQLiaoNing
                         // Version wins over Bbh when both are present.
                         if (!string.IsNullOrEmpty(rd.GetAttribute("Version")))
                         {
-                            return rd.GetAttribute("Version").ToString();
+                            return rd.GetAttribute("Version");
                         }
                         else if (!string.IsNullOrEmpty(rd.GetAttribute("Bbh")))
                         {
-                            return rd.GetAttribute("Bbh").ToString();
+                            return rd.GetAttribute("Bbh");
                         }
                     }
                 }
@@ -78,18 +78,18 @@ namespace Alvorio.XSDHelper.DQLiaoNing
             switch (qdVersion + "--" + QDProjectType)
             {
                 case "5.0--1":
-                    xsdCode = (145).ToString();
+                    xsdCode = "145";
                     break;
                 case "5.1--1":
-                    xsdCode = (243).ToString();
+                    xsdCode = "243";
                     break;
                 case "4.0--1":
-                    xsdCode = (110).ToString();
+                    xsdCode = "110";
                     break;
                 case "3.0--2":
                     // Code "0" is returned for tender files of version 3.0, distinct from the
                     // empty code of an unmatched pair.
-                    xsdCode = (0).ToString();
+                    xsdCode = "0";
                     break;
             }
             return xsdCode;

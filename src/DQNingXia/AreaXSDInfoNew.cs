@@ -36,22 +36,22 @@ namespace Alvorio.XSDHelper.DQNingXia
                         // 标准版本号 wins over Bbh on the Ningxia root.
                         if (!string.IsNullOrEmpty(rd.GetAttribute("标准版本号")))
                         {
-                            return rd.GetAttribute("标准版本号").ToString();
+                            return rd.GetAttribute("标准版本号");
                         }
                         else if (!string.IsNullOrEmpty(rd.GetAttribute("Bbh")))
                         {
-                            return rd.GetAttribute("Bbh").ToString();
+                            return rd.GetAttribute("Bbh");
                         }
                     }
                     else if (rd.NodeType == System.Xml.XmlNodeType.Element && rd.Name == "JingJiBiao")
                     {
                         if (!string.IsNullOrEmpty(rd.GetAttribute("Version")))
                         {
-                            return rd.GetAttribute("Version").ToString();
+                            return rd.GetAttribute("Version");
                         }
                         else if (!string.IsNullOrEmpty(rd.GetAttribute("Bbh")))
                         {
-                            return rd.GetAttribute("Bbh").ToString();
+                            return rd.GetAttribute("Bbh");
                         }
                     }
                 }
@@ -90,25 +90,25 @@ namespace Alvorio.XSDHelper.DQNingXia
             switch (qdVersion.ToLower() + "--" + QDProjectType)
             {
                 case "1.0--1":
-                    xsdCode = (139).ToString();
+                    xsdCode = "139";
                     break;
                 case "1.1--1":
-                    xsdCode = (121).ToString();
+                    xsdCode = "121";
                     break;
                 case "2.0--1":
-                    xsdCode = (252).ToString();
+                    xsdCode = "252";
                     break;
                 case "gl--2":
-                    xsdCode = (247).ToString();
+                    xsdCode = "247";
                     break;
                 case "3.0--2":
-                    xsdCode = (0).ToString();
+                    xsdCode = "0";
                     break;
                 case "3.0--3":
-                    xsdCode = (227).ToString();//投标清单文件3.0的材料明细汇总表.xsd
+                    xsdCode = "227";//投标清单文件3.0的材料明细汇总表.xsd
                     break;
                 case "3.1--3":
-                    xsdCode = (259).ToString();
+                    xsdCode = "259";
                     break;
             }
             return xsdCode;

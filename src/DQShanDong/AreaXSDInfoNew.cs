@@ -36,11 +36,11 @@ namespace Alvorio.XSDHelper.DQShanDong
                     {
                         if (!string.IsNullOrEmpty(rd.GetAttribute("Version")))
                         {
-                            return rd.GetAttribute("Version").ToString();
+                            return rd.GetAttribute("Version");
                         }
                         else if (!string.IsNullOrEmpty(rd.GetAttribute("Bbh")))
                         {
-                            return rd.GetAttribute("Bbh").ToString();
+                            return rd.GetAttribute("Bbh");
                         }
                     }
                     else if (rd.NodeType == System.Xml.XmlNodeType.Element && rd.Name == "ConstructionProject")
@@ -80,34 +80,34 @@ namespace Alvorio.XSDHelper.DQShanDong
             switch (qdVersion.ToLower() + "--" + QDProjectType)
             {
                 case "1.0--1":
-                    xsdCode = (15).ToString();
+                    xsdCode = "15";
                     break;
                 case "2.0--1":
-                    xsdCode = (69).ToString();
+                    xsdCode = "69";
                     break;
                 case "3.0--1":
-                    xsdCode = (109).ToString();
+                    xsdCode = "109";
                     break;
                 case "3.1--1":
-                    xsdCode = (134).ToString();
+                    xsdCode = "134";
                     break;
                 case "3.2--1":
-                    xsdCode = (223).ToString();
+                    xsdCode = "223";
                     break;
                 case "4.0--1":
-                    xsdCode = (122).ToString();
+                    xsdCode = "122";
                     break;
                 case "4.1--1":
-                    xsdCode = (197).ToString();//历城版的影响土石方XSD校验
+                    xsdCode = "197";//历城版的影响土石方XSD校验
                     break;
                 case "4.2--1":
-                    xsdCode = (256).ToString();
+                    xsdCode = "256";
                     break;
                 case "房建新--1":
-                    xsdCode = (225).ToString();
+                    xsdCode = "225";
                     break;
                 case "3.0--2":
-                    xsdCode = (0).ToString();
+                    xsdCode = "0";
                     break;
             }
             return xsdCode;

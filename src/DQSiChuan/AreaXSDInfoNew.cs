@@ -36,15 +36,15 @@ namespace Alvorio.XSDHelper.DQSiChuan
                     {
                         if (!string.IsNullOrEmpty(rd.GetAttribute("Version")))
                         {
-                            return rd.GetAttribute("Version").ToString();
+                            return rd.GetAttribute("Version");
                         }
                         else if (!string.IsNullOrEmpty(rd.GetAttribute("Bbh")))
                         {
-                            return rd.GetAttribute("Bbh").ToString();
+                            return rd.GetAttribute("Bbh");
                         }
                         else if (!string.IsNullOrEmpty(rd.GetAttribute("DataType")))
                         {
-                            return rd.GetAttribute("DataType").ToString();
+                            return rd.GetAttribute("DataType");
                         }
                     }
                 }
@@ -99,24 +99,24 @@ namespace Alvorio.XSDHelper.DQSiChuan
             switch (qdVersion.ToLower() + "--" + QDProjectType)
             {
                 case "3.0--1":
-                    xsdCode = (87).ToString();
+                    xsdCode = "87";
                     break;
                 case "3.1--1":
-                    xsdCode = (117).ToString();
+                    xsdCode = "117";
                     break;
                 case "jt2009--2":
-                    xsdCode = (16).ToString();
+                    xsdCode = "16";
                     break;
                 case "3.0--2":
                 // Type-2 version 3.0 and type-3 version 1.0 share code "0".
                 case "1.0--3":
-                    xsdCode = (0).ToString();
+                    xsdCode = "0";
                     break;
                 case "ga3.0--3":
-                    xsdCode = (210).ToString();
+                    xsdCode = "210";
                     break;
                 case "1.0--5":
-                    xsdCode = (168).ToString();
+                    xsdCode = "168";
                     break;
             }
             return xsdCode;
