@@ -22,14 +22,14 @@ namespace Alvorio.XSDHelper
         /// isZLGL defaults to false, so callers that never pass it get the non-ZLGL schema where a
         /// handler distinguishes the two.
         /// </summary>
-        public XSDCommonHelper(string qdFilePath, string areaCode, string cityCode, string projectType, string qdType, string xsdCHeckPath, bool isZLGL=false)
+        public XSDCommonHelper(string qdFilePath, string areaCode, string cityCode, string projectType, string qdType, string xsdCheckPath, bool isZLGL=false)
         {
             _qdFilePath = qdFilePath;
             _areaCode = areaCode;
             _cityCode = cityCode;
             _projectType = projectType;
             _qdType = qdType;
-            _xsdCheckPath = xsdCHeckPath;
+            _xsdCheckPath = xsdCheckPath;
             _isZLGL = isZLGL;
         }
 

@@ -97,8 +97,8 @@ namespace Alvorio.XSDHelper.Bizlogic
                             break;
                     }
                     string xsdFilePath = AppDomain.CurrentDomain.BaseDirectory + CurAreaCode + projectXsdPath;
-                    Stream stmWSDL = new MemoryStream(File.ReadAllBytes(xsdFilePath));//根据xsd文件名称创建文件流
-                    List<string> isValidateList = XsdCheck(qdTempPath + "\\Project", stmWSDL);
+                    Stream xsdStream = new MemoryStream(File.ReadAllBytes(xsdFilePath));//根据xsd文件名称创建文件流
+                    List<string> isValidateList = XsdCheck(qdTempPath + "\\Project", xsdStream);
                     if (isValidateList.Count > 0)
                     {
                         isValidateList.ForEach(p =>
@@ -116,7 +116,7 @@ namespace Alvorio.XSDHelper.Bizlogic
                     XmlDocument doc = new XmlDocument();
                     doc.XmlResolver = null;
                     doc.Load(qdTempPath + "\\Project");
-                    Stream stmWSDL2 = null;
+                    Stream xsdStream2 = null;
                     XmlNodeList xnl = doc.SelectNodes("/建设项目/工程数据结构/单项工程");
                     foreach (XmlNode xn in xnl)
                     {
@@ -125,8 +125,8 @@ namespace Alvorio.XSDHelper.Bizlogic
                         string danXiangFile = GetEntryPath(qdTempPath, danXiangWJMC);
                         try
                         {
-                            stmWSDL2 = new MemoryStream(File.ReadAllBytes(xsdFilePath2));//根据xsd文件名称创建文件流
-                            isValidateList2 = XsdCheck(danXiangFile, stmWSDL2);
+                            xsdStream2 = new MemoryStream(File.ReadAllBytes(xsdFilePath2));//根据xsd文件名称创建文件流
+                            isValidateList2 = XsdCheck(danXiangFile, xsdStream2);
                             if (isValidateList2.Count > 0)
                             {
                                 isValidateList2.ForEach(p =>
@@ -141,8 +141,8 @@ namespace Alvorio.XSDHelper.Bizlogic
                         }
                         finally
                         {
-                            if (stmWSDL2 != null)
-                                stmWSDL2.Close();
+                            if (xsdStream2 != null)
+                                xsdStream2.Close();
                         }
                     }
 
@@ -151,7 +151,7 @@ namespace Alvorio.XSDHelper.Bizlogic
                     string danWeiWJMC = ""; //单位工程文件名称
                     List<string> isValidateList3 = new List<string>();
                     string xsdFilePath3 = AppDomain.CurrentDomain.BaseDirectory + CurAreaCode + danWeiXsdPath;
-                    Stream stmWSDL3 = null;
+                    Stream xsdStream3 = null;
                     XmlNodeList xnl2 = doc.SelectNodes("/建设项目/工程数据结构/单项工程/单位工程");
                     foreach (XmlNode xn in xnl2)
                     {
@@ -160,8 +160,8 @@ namespace Alvorio.XSDHelper.Bizlogic
                         string danWeiFile = GetEntryPath(qdTempPath, danWeiWJMC);
                         try
                         {
-                            stmWSDL3 = new MemoryStream(File.ReadAllBytes(xsdFilePath3));//根据xsd文件名称创建文件流
-                            isValidateList3 = XsdCheck(danWeiFile, stmWSDL3);
+                            xsdStream3 = new MemoryStream(File.ReadAllBytes(xsdFilePath3));//根据xsd文件名称创建文件流
+                            isValidateList3 = XsdCheck(danWeiFile, xsdStream3);
                             if (isValidateList3.Count > 0)
                             {
                                 isValidateList3.ForEach(p =>
@@ -176,16 +176,16 @@ namespace Alvorio.XSDHelper.Bizlogic
                         }
                         finally
                         {
-                            if (stmWSDL3 != null)
-                                stmWSDL3.Close();
+                            if (xsdStream3 != null)
+                                xsdStream3.Close();
                         }
                     }
                 }
                 else if (qdVersion == "1.1")
                 {
                     string xsdFilePath = AppDomain.CurrentDomain.BaseDirectory + CurAreaCode + ((qdType == "1" || qdType == "3") ? "项目结构-招标.xsd" : "项目结构-投标.xsd");
-                    Stream stmWSDL = new MemoryStream(File.ReadAllBytes(xsdFilePath));//根据xsd文件名称创建文件流
-                    List<string> isValidateList = XsdCheck(qdTempPath + "\\Project", stmWSDL);
+                    Stream xsdStream = new MemoryStream(File.ReadAllBytes(xsdFilePath));//根据xsd文件名称创建文件流
+                    List<string> isValidateList = XsdCheck(qdTempPath + "\\Project", xsdStream);
                     if (isValidateList.Count > 0)
                     {
                         isValidateList.ForEach(p =>
@@ -203,7 +203,7 @@ namespace Alvorio.XSDHelper.Bizlogic
                     XmlDocument doc = new XmlDocument();
                     doc.XmlResolver = null;
                     doc.Load(qdTempPath + "\\Project");
-                    Stream stmWSDL2 = null;
+                    Stream xsdStream2 = null;
                     XmlNodeList xnl = doc.SelectNodes("/建设项目/工程数据结构/单项工程");
                     foreach (XmlNode xn in xnl)
                     {
@@ -212,8 +212,8 @@ namespace Alvorio.XSDHelper.Bizlogic
                         string danXiangFile = GetEntryPath(qdTempPath, danXiangWJMC);
                         try
                         {
-                            stmWSDL2 = new MemoryStream(File.ReadAllBytes(xsdFilePath2));//根据xsd文件名称创建文件流
-                            isValidateList2 = XsdCheck(danXiangFile, stmWSDL2);
+                            xsdStream2 = new MemoryStream(File.ReadAllBytes(xsdFilePath2));//根据xsd文件名称创建文件流
+                            isValidateList2 = XsdCheck(danXiangFile, xsdStream2);
                             if (isValidateList2.Count > 0)
                             {
                                 isValidateList2.ForEach(p =>
@@ -228,8 +228,8 @@ namespace Alvorio.XSDHelper.Bizlogic
                         }
                         finally
                         {
-                            if (stmWSDL2 != null)
-                                stmWSDL2.Close();
+                            if (xsdStream2 != null)
+                                xsdStream2.Close();
                         }
                     }
 
@@ -238,7 +238,7 @@ namespace Alvorio.XSDHelper.Bizlogic
                     string danWeiWJMC = ""; //单位工程文件名称
                     List<string> isValidateList3 = new List<string>();
                     string xsdFilePath3 = AppDomain.CurrentDomain.BaseDirectory + CurAreaCode + "单位工程.xsd";
-                    Stream stmWSDL3 = null;
+                    Stream xsdStream3 = null;
                     XmlNodeList xnl2 = doc.SelectNodes("/建设项目/工程数据结构/单项工程/单位工程");
                     foreach (XmlNode xn in xnl2)
                     {
@@ -247,8 +247,8 @@ namespace Alvorio.XSDHelper.Bizlogic
                         string danWeiFile = GetEntryPath(qdTempPath, danWeiWJMC);
                         try
                         {
-                            stmWSDL3 = new MemoryStream(File.ReadAllBytes(xsdFilePath3));//根据xsd文件名称创建文件流
-                            isValidateList3 = XsdCheck(danWeiFile, stmWSDL3);
+                            xsdStream3 = new MemoryStream(File.ReadAllBytes(xsdFilePath3));//根据xsd文件名称创建文件流
+                            isValidateList3 = XsdCheck(danWeiFile, xsdStream3);
                             if (isValidateList3.Count > 0)
                             {
                                 isValidateList3.ForEach(p =>
@@ -263,8 +263,8 @@ namespace Alvorio.XSDHelper.Bizlogic
                         }
                         finally
                         {
-                            if (stmWSDL3 != null)
-                                stmWSDL3.Close();
+                            if (xsdStream3 != null)
+                                xsdStream3.Close();
                         }
                     }
                 }
@@ -272,8 +272,8 @@ namespace Alvorio.XSDHelper.Bizlogic
                 {
                     //项目校验
                     string xsdFilePath = AppDomain.CurrentDomain.BaseDirectory + CurAreaCode + ((qdType == "1" || qdType == "3") ? "项目结构-招标.xsd" : "项目结构-投标.xsd");
-                    Stream stmWSDL = new MemoryStream(File.ReadAllBytes(xsdFilePath));//根据xsd文件名称创建文件流
-                    List<string> isValidateList = XsdCheck(qdTempPath + "\\Project", stmWSDL);
+                    Stream xsdStream = new MemoryStream(File.ReadAllBytes(xsdFilePath));//根据xsd文件名称创建文件流
+                    List<string> isValidateList = XsdCheck(qdTempPath + "\\Project", xsdStream);
                     if (isValidateList.Count > 0)
                     {
                         isValidateList.ForEach(p =>
@@ -291,7 +291,7 @@ namespace Alvorio.XSDHelper.Bizlogic
                     XmlDocument doc = new XmlDocument();
                     doc.XmlResolver = null;
                     doc.Load(qdTempPath + "\\Project");
-                    Stream stmWSDL2 = null;
+                    Stream xsdStream2 = null;
                     XmlNodeList xnl = doc.SelectNodes("/建设项目/工程数据结构/单项工程");
                     foreach (XmlNode xn in xnl)
                     {
@@ -300,8 +300,8 @@ namespace Alvorio.XSDHelper.Bizlogic
                         string danXiangFile = GetEntryPath(qdTempPath, danXiangWJMC);
                         try
                         {
-                            stmWSDL2 = new MemoryStream(File.ReadAllBytes(xsdFilePath2));//根据xsd文件名称创建文件流
-                            isValidateList2 = XsdCheck(danXiangFile, stmWSDL2);
+                            xsdStream2 = new MemoryStream(File.ReadAllBytes(xsdFilePath2));//根据xsd文件名称创建文件流
+                            isValidateList2 = XsdCheck(danXiangFile, xsdStream2);
                             if (isValidateList2.Count > 0)
                             {
                                 isValidateList2.ForEach(p =>
@@ -316,8 +316,8 @@ namespace Alvorio.XSDHelper.Bizlogic
                         }
                         finally
                         {
-                            if (stmWSDL2 != null)
-                                stmWSDL2.Close();
+                            if (xsdStream2 != null)
+                                xsdStream2.Close();
                         }
                     }
 
@@ -326,7 +326,7 @@ namespace Alvorio.XSDHelper.Bizlogic
                     string danWeiWJMC = ""; //单位工程文件名称
                     List<string> isValidateList3 = new List<string>();
                     string xsdFilePath3 = AppDomain.CurrentDomain.BaseDirectory + CurAreaCode + ((qdType == "1" || qdType == "3") ? "单位工程-招标.xsd" : "单位工程-投标.xsd");
-                    Stream stmWSDL3 = null;
+                    Stream xsdStream3 = null;
                     XmlNodeList xnl2 = doc.SelectNodes("/建设项目/工程数据结构/单项工程/单位工程");
                     foreach (XmlNode xn in xnl2)
                     {
@@ -335,8 +335,8 @@ namespace Alvorio.XSDHelper.Bizlogic
                         string danWeiFile = GetEntryPath(qdTempPath, danWeiWJMC);
                         try
                         {
-                            stmWSDL3 = new MemoryStream(File.ReadAllBytes(xsdFilePath3));//根据xsd文件名称创建文件流
-                            isValidateList3 = XsdCheck(danWeiFile, stmWSDL3);
+                            xsdStream3 = new MemoryStream(File.ReadAllBytes(xsdFilePath3));//根据xsd文件名称创建文件流
+                            isValidateList3 = XsdCheck(danWeiFile, xsdStream3);
                             if (isValidateList3.Count > 0)
                             {
                                 isValidateList3.ForEach(p =>
@@ -351,8 +351,8 @@ namespace Alvorio.XSDHelper.Bizlogic
                         }
                         finally
                         {
-                            if (stmWSDL3 != null)
-                                stmWSDL3.Close();
+                            if (xsdStream3 != null)
+                                xsdStream3.Close();
                         }
                     }
                 }
@@ -378,25 +378,25 @@ namespace Alvorio.XSDHelper.Bizlogic
         /// 使用XSD验证XML文件内容 
         /// </summary> 
         /// <param name="XmlFilePath">XML文件地址包括文件名</param> 
-        /// <param name="ss">XSD文件地址包括文件名</param> 
+        /// <param name="xsdStream">XSD文件流</param> 
         /// <returns>验证信息集合，如果通过集合为空</returns> 
-        public List<string> XsdCheck(string XmlFilePath, Stream ss)
+        public List<string> XsdCheck(string XmlFilePath, Stream xsdStream)
         {
             ValidateInfos.Clear();
 
-            XmlDocument TT = new XmlDocument();
-            TT.XmlResolver = null;
-            TT.Load(XmlFilePath); //要校验的xml地址
+            XmlDocument xmlDoc = new XmlDocument();
+            xmlDoc.XmlResolver = null;
+            xmlDoc.Load(XmlFilePath); //要校验的xml地址
 
             XmlReaderSettings settings = new XmlReaderSettings();
             settings.ProhibitDtd = false;
-            using (XmlReader reader = XmlReader.Create(ss, settings))
+            using (XmlReader reader = XmlReader.Create(xsdStream, settings))
             {
                 XmlSchemaSet schema = new XmlSchemaSet();
                 schema.Add(null, reader); //将第二个XSD文件添加到XML架构
-                TT.Schemas = schema; //关联架构
+                xmlDoc.Schemas = schema; //关联架构
                 ValidateInfos.Clear();
-                TT.Validate(Doc_Validate); //测试XML架构符合过程   
+                xmlDoc.Validate(Doc_Validate); //测试XML架构符合过程   
             }
 
             XmlReader xr = XmlReader.Create(XmlFilePath);
@@ -423,16 +423,16 @@ namespace Alvorio.XSDHelper.Bizlogic
             string nodes = "";
             if (e.Exception is XmlSchemaValidationException)
             {
-                object xxx = ((XmlSchemaValidationException)(e.Exception)).SourceObject;
+                object sourceObject = ((XmlSchemaValidationException)e.Exception).SourceObject;
                 XmlNode xn = null;
 
-                if (xxx is XmlAttribute)
+                if (sourceObject is XmlAttribute)
                 {
-                    xn = (xxx as XmlAttribute).OwnerElement;
+                    xn = (sourceObject as XmlAttribute).OwnerElement;
                 }
-                else if (xxx is XmlNode)
+                else if (sourceObject is XmlNode)
                 {
-                    xn = (xxx as XmlNode);
+                    xn = (sourceObject as XmlNode);
                 }
 
                 for (; xn != null; xn = xn.ParentNode)

@@ -17,7 +17,7 @@ namespace Alvorio.XSDHelper.Bizlogic
         {
             try
             {
-                Type type = GetInstance(areaCode);
+                Type type = GetAreaType(areaCode);
                 MethodInfo theMethod = type.GetMethod(methodName, new[] { typeof(string) });
                 object obj = Activator.CreateInstance(type);
                 object[] parameters = new object[] { jsonObject };
@@ -35,7 +35,7 @@ namespace Alvorio.XSDHelper.Bizlogic
         /// </summary>
         /// <param name="DQXiaQu"></param>
         /// <returns></returns>
-        private Type GetInstance(string DQXiaQu)
+        private Type GetAreaType(string DQXiaQu)
         {
             string dname = "Alvorio.XSDHelper." + DQXiaQu + ".AreaXSDInfoNew";
 

@@ -21,10 +21,10 @@ namespace Alvorio.XSDHelper.Bizlogic
         /// <summary>
         /// Validates one list file and returns true only when it passes. A non-empty xsdCode routes
         /// to the plugin check. Otherwise a city code starting with "51" uses CheckCJZXsd.
-        /// Otherwise only a .qdz extension passes, and every other case fails. A null ciytCode
+        /// Otherwise only a .qdz extension passes, and every other case fails. A null cityCode
         /// throws here when xsdCode is empty.
         /// </summary>
-        public static bool ChecXSD(string areaCode, string qdFile, string qdType, string xsdCode, string ciytCode, string XsdCheckPath, string projectType = "1")
+        public static bool ChecXSD(string areaCode, string qdFile, string qdType, string xsdCode, string cityCode, string XsdCheckPath, string projectType = "1")
         {
             bool IsSuccess = false;
             string errorInfo = "";
@@ -61,7 +61,7 @@ namespace Alvorio.XSDHelper.Bizlogic
                 // counts as a pass.
                 if(string.IsNullOrWhiteSpace(errorInfo)) IsSuccess = true;
             }
-            else if (ciytCode.StartsWith("51"))
+            else if (cityCode.StartsWith("51"))
             {
                 IsSuccess = new CheckCJZXsd().XSDCheckQD(qdFile, XsdCheckPath, qdType);
             }
