@@ -83,8 +83,7 @@ namespace Alvorio.XSDHelper
             string projectJson = JsonConvert.SerializeObject(model);
             // The handler is chosen by name from the first two digits of the city code, e.g.
             // "45xxxx" goes to DQGuangXi.
-            string xsdResult = rf.GetInvokeMethod(GetXSDAreaCode(_cityCode), "GetQDVersion", projectJson);
-            return xsdResult;
+            return rf.GetInvokeMethod(GetXSDAreaCode(_cityCode), "GetQDVersion", projectJson);
         }
 
         /// <summary>
@@ -101,8 +100,7 @@ namespace Alvorio.XSDHelper
             // Only this call sends IsZLGL, since only the schema choice depends on it.
             model.IsZLGL = _isZLGL;
             string projectJson = JsonConvert.SerializeObject(model);
-            string xsdResult = rf.GetInvokeMethod(GetXSDAreaCode(_cityCode), "GetXSDCode", projectJson);
-            return xsdResult;
+            return rf.GetInvokeMethod(GetXSDAreaCode(_cityCode), "GetXSDCode", projectJson);
         }
 
 

@@ -21,8 +21,7 @@ namespace Alvorio.XSDHelper.Bizlogic
                 MethodInfo theMethod = type.GetMethod(methodName, new[] { typeof(string) });
                 object obj = Activator.CreateInstance(type);
                 object[] parameters = new object[] { jsonObject };
-                string strResult = (string)theMethod.Invoke(obj, parameters);
-                return strResult;
+                return (string)theMethod.Invoke(obj, parameters);
             }
             catch (Exception ex)
             {

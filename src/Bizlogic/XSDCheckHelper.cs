@@ -262,7 +262,7 @@ namespace Alvorio.XSDHelper.Bizlogic
                         return true;
                     }
                 }
-                // The early return at line 228 skips this Close, but the finally block still
+                // The early return above skips this Close, but the finally block still
                 // closes the reader; closing twice is harmless for XmlReader.
                 reader.Close();
             }

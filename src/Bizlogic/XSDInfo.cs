@@ -8,7 +8,7 @@ namespace Alvorio.XSDHelper.Bizlogic
     public class XSDInfo
     {
         /// <summary>
-        /// Private, and no shown member reads or sets it.
+        /// Private, and no member reads or sets it.
         /// </summary>
         private String xsdcode { get; set; }
     }
